@@ -86,7 +86,7 @@ namespace UnityEngine {
 		public static void Destroy (Object obj, float t = 0) => Engine.destroys.Add((obj, Time.time + t));
 
 		public static T FindObjectOfType<T> () where T : Component =>
-			Engine.Objects().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+			Engine.Components().OfType<T>().FirstOrDefault();
 	}
 
 	public class GameObject : Object {
@@ -203,8 +203,9 @@ namespace UnityEngine {
 		static IEnumerable<GameObject> Active (IEnumerable<Transform> list) =>
 			list.Where(t => t.gameObject.activeSelf).SelectMany(t => Active(t.children).Prepend(t.gameObject));
 
-		static List<MonoBehaviour> Behaviours () =>
-			Objects().SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+		internal static IEnumerable<Component> Components () => Objects().SelectMany(g => g.components);
+
+		static List<MonoBehaviour> Behaviours () => Components().OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
 
 		internal static void Call (object target, string method, params object[] args) =>
 			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(target, args);
@@ -222,7 +223,7 @@ namespace UnityEngine {
 				Call(b, "Start");
 			}
 			foreach (MonoBehaviour b in Behaviours()) Call(b, "Update");
-			foreach (Rigidbody body in Objects().SelectMany(g => g.components).OfType<Rigidbody>()) {
+			foreach (Rigidbody body in Components().OfType<Rigidbody>()) {
 				if (body.useGravity) body.velocity.y -= 9.81f * seconds;
 				body.transform.position += body.velocity * seconds;
 			}

@@ -145,9 +145,9 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void QuadSpawnsATileATileLengthAhead () {
-		Run("load Game; frames 1; hit Quad");
-		Assert.Equal(new[] { 0f, 12 }, Engine.Objects().Where(g => g.name == "Tile(Clone)").Select(g => g.transform.position.x));
-		Assert.Equal(2, Engine.Objects().Count(g => g.name == "Ring"));
+	public void QuadSpawnsEachTileATileLengthAhead () {
+		Run("load Game; frames 1; hit Quad; hit Quad");
+		Assert.Equal(new[] { 0f, 12, 24 }, Engine.Objects().Where(g => g.name == "Tile(Clone)").Select(g => g.transform.position.x));
+		Assert.Equal(3, Engine.Objects().Count(g => g.name == "Ring"));
 	}
 }
