@@ -150,7 +150,7 @@ namespace UnityEngine {
 
 	public class Transform : Component {
 		internal Transform parent;
-		internal List<Transform> children = new List<Transform>();
+		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition, eulerAngles, localScale = Vector3.one;
 
 		public Vector3 position {
@@ -162,10 +162,16 @@ namespace UnityEngine {
 
 		public void SetParent (Transform newParent, bool worldPositionStays) {
 			Vector3 world = position;
-			(parent?.children ?? Engine.roots).Remove(this);
+			Detach();
 			parent = newParent;
 			newParent.children.Add(this);
 			if (worldPositionStays) position = world;
+		}
+
+		/// <summary>Takes the transform out of its parent, or out of the scene's roots.</summary>
+		internal void Detach () {
+			(parent?.children ?? Engine.roots).Remove(this);
+			parent = null;
 		}
 	}
 
@@ -236,10 +242,7 @@ namespace UnityEngine {
 			foreach (var d in destroys.Where(d => d.at <= Time.time + Late).ToList()) {
 				destroys.Remove(d);
 				if (d.obj is Component c) c.gameObject.components.Remove(c);
-				else if (d.obj is GameObject g) {
-					(g.transform.parent?.children ?? roots).Remove(g.transform);
-					g.transform.parent = null;
-				}
+				else if (d.obj is GameObject g) g.transform.Detach();
 			}
 		}
 	}
