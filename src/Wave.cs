@@ -13,8 +13,8 @@ public class Wave : MonoBehaviour {
     public GameObject ps,psDeath;
     public GameObject player;
     /// <summary>
-    /// Both forces are applied per frame in Update, so the push the player gets depends on frame
-    /// rate.
+    /// Both forces are applied in FixedUpdate, once a physics step, so the push the player gets
+    /// does not depend on frame rate.
     /// </summary>
     float forceForward = 10f;
     float forceUp = 29f;
@@ -28,7 +28,7 @@ public class Wave : MonoBehaviour {
         // its start value of 0.
         coins=PlayerPrefs.GetInt("Coin",coins);
     }
-	void Update () {
+	void FixedUpdate () {
         GetComponent<Rigidbody>().AddForce(Vector3.right * forceForward);
         // A touch or Space adds upward force and tilts the nose up over 1.5 s; otherwise it tilts
         // down over 3.3 s.
@@ -100,7 +100,7 @@ public class Wave : MonoBehaviour {
             GameObject go = Instantiate(FloatingText);
             go.transform.SetParent(FloatingParent , false);
             bl_FloatingText.Info info = new bl_FloatingText.Info();
-            Vector3 pos = camera.ViewportToScreenPoint(transform.position);
+            Vector3 pos = camera.WorldToViewportPoint(transform.position);
             bool check = true;
             // The viewport point's y is compared to 0.5, giving a float direction of 1 or -1 on y,
             // with a small random x in -0.1 to 0.1.

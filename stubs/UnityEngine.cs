@@ -34,7 +34,7 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		public static float time, deltaTime;
+		public static float time, deltaTime, fixedDeltaTime = 0.02f;
 	}
 
 	public static class Input {
@@ -178,7 +178,8 @@ namespace UnityEngine {
 	public class Rigidbody : Component {
 		public bool useGravity = true;
 		public Vector3 velocity;
-		public void AddForce (Vector3 force) => velocity += force * Time.deltaTime;
+		/// <summary>As the engine's default force mode: each call pushes for one physics step.</summary>
+		public void AddForce (Vector3 force) => velocity += force * Time.fixedDeltaTime;
 	}
 
 	public class Collider : Component {}
@@ -188,8 +189,13 @@ namespace UnityEngine {
 	}
 
 	public class Camera : Component {
-		public int pixelWidth = 800, pixelHeight = 600;
-		public Vector3 ViewportToScreenPoint (Vector3 p) => new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z);
+		public float orthographicSize = 5, aspect = 4 / 3f;
+
+		/// <summary>As an orthographic camera looking along z: the view's bottom left is (0, 0), its top right (1, 1).</summary>
+		public Vector3 WorldToViewportPoint (Vector3 p) {
+			Vector3 d = p - transform.position;
+			return new Vector3(0.5f + d.x / (2 * orthographicSize * aspect), 0.5f + d.y / (2 * orthographicSize), d.z);
+		}
 	}
 
 	public class AudioSource : Component {
@@ -199,6 +205,7 @@ namespace UnityEngine {
 	/// <summary>The engine's frame loop, driven by the host.</summary>
 	public static class Engine {
 		const float Late = 0.001f;
+		static float physicsDue;
 		internal static readonly List<Transform> roots = new List<Transform>();
 		internal static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
 		internal static readonly List<(MonoBehaviour owner, IEnumerator routine, float at)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
@@ -228,6 +235,8 @@ namespace UnityEngine {
 				b.started = true;
 				Call(b, "Start");
 			}
+			for (physicsDue += seconds; physicsDue >= Time.fixedDeltaTime - Late; physicsDue -= Time.fixedDeltaTime)
+				foreach (MonoBehaviour b in Behaviours()) Call(b, "FixedUpdate");
 			foreach (MonoBehaviour b in Behaviours()) Call(b, "Update");
 			foreach (Rigidbody body in Components().OfType<Rigidbody>()) {
 				if (body.useGravity) body.velocity.y -= 9.81f * seconds;

@@ -108,6 +108,13 @@ public class GameTests {
 		Assert.True(player.position.x > 0);
 	}
 
+	[Fact]
+	public void ForwardPushIsTheSameAtAnotherFrameRate () {
+		Run("load Game; press PlayGame");
+		for (int i = 0; i < 30; i++) Engine.Frame(1 / 30f);
+		Assert.Equal(10, Of("Player").GetComponent<Rigidbody>().velocity.x, 0);
+	}
+
 	[Theory, InlineData(1), InlineData(2), InlineData(3)]
 	public void BlockCostsALifeAndBlinksTheLivingPlayer (int lifes) {
 		Run($"set Lifes {lifes}; load Game; press PlayGame; frames 1; hit Block; frames 45");
