@@ -220,6 +220,10 @@ namespace UnityEngine {
 
 		static List<MonoBehaviour> Behaviours () => Components().OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
 
+		static void CallAll (string method) {
+			foreach (MonoBehaviour b in Behaviours()) Call(b, method);
+		}
+
 		internal static void Call (object target, string method, params object[] args) =>
 			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(target, args);
 
@@ -236,8 +240,8 @@ namespace UnityEngine {
 				Call(b, "Start");
 			}
 			for (physicsDue += seconds; physicsDue >= Time.fixedDeltaTime - Late; physicsDue -= Time.fixedDeltaTime)
-				foreach (MonoBehaviour b in Behaviours()) Call(b, "FixedUpdate");
-			foreach (MonoBehaviour b in Behaviours()) Call(b, "Update");
+				CallAll("FixedUpdate");
+			CallAll("Update");
 			foreach (Rigidbody body in Components().OfType<Rigidbody>()) {
 				if (body.useGravity) body.velocity.y -= 9.81f * seconds;
 				body.transform.position += body.velocity * seconds;
@@ -246,7 +250,7 @@ namespace UnityEngine {
 			foreach (var r in routines.ToList())
 				if (r.at <= Time.time + Late && routines.Remove(r) && InScene(r.owner.transform)) Resume(r.owner, r.routine);
 			GUILayout.drawn.Clear();
-			foreach (MonoBehaviour b in Behaviours()) Call(b, "OnGUI");
+			CallAll("OnGUI");
 			GUILayout.clicked = null;
 			foreach (var d in destroys.Where(d => d.at <= Time.time + Late).ToList()) {
 				destroys.Remove(d);
