@@ -141,8 +141,8 @@ public class UiManager : MonoBehaviour {
         playState = true;
         // Gravity and the Wave script stay off until play starts, which keeps the player still on
         // the menu.
-        player.gameObject.GetComponent<Rigidbody>().useGravity = true;
-        player.gameObject.GetComponent<Wave>().enabled = true;
+        player.GetComponent<Rigidbody>().useGravity = true;
+        player.GetComponent<Wave>().enabled = true;
         iTween.ScaleTo( panelResize , iTween.Hash("y",0));
     }
     public void Characters()

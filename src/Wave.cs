@@ -53,7 +53,7 @@ public class Wave : MonoBehaviour {
                 life=0;
                 PlayerPrefs.SetInt("Lifes",life);
                 Sounds.Instance.Life();
-                GameObject go = Instantiate (psDeath, new Vector3 (transform.localPosition.x, transform.localPosition.y,transform.localPosition.z), Quaternion.identity) as GameObject;
+                GameObject go = Instantiate (psDeath, transform.localPosition, Quaternion.identity);
                 go.SetActive(true);
                 StartCoroutine(Blink());
             }
@@ -62,7 +62,7 @@ public class Wave : MonoBehaviour {
                 life=1;
                 PlayerPrefs.SetInt("Lifes",life);
                 Sounds.Instance.Life();
-                GameObject go = Instantiate (psDeath, new Vector3 (transform.localPosition.x, transform.localPosition.y,transform.localPosition.z), Quaternion.identity) as GameObject;
+                GameObject go = Instantiate (psDeath, transform.localPosition, Quaternion.identity);
                 go.SetActive(true);
                 StartCoroutine(Blink());
             }
@@ -71,14 +71,14 @@ public class Wave : MonoBehaviour {
                 life=2;
                 PlayerPrefs.SetInt("Lifes",life);
                 Sounds.Instance.Life();
-                GameObject go = Instantiate (psDeath, new Vector3 (transform.localPosition.x, transform.localPosition.y,transform.localPosition.z), Quaternion.identity) as GameObject;
+                GameObject go = Instantiate (psDeath, transform.localPosition, Quaternion.identity);
                 go.SetActive(true);
                 StartCoroutine(Blink());
             }
             else
             {
                  Sounds.Instance.Block();
-                GameObject go = Instantiate (psDeath, new Vector3 (transform.localPosition.x, transform.localPosition.y,transform.localPosition.z), Quaternion.identity) as GameObject;
+                GameObject go = Instantiate (psDeath, transform.localPosition, Quaternion.identity);
                 go.SetActive(true);
                 Destroy (go,0.9f);
                 // Gravity and this script are turned off so the player stops moving while GameOver
@@ -117,7 +117,7 @@ public class Wave : MonoBehaviour {
         if (other.gameObject.name == "Sphere") 
         {
             Sounds.Instance.CoinSound();
-            GameObject go = Instantiate(ps , new Vector3(transform.localPosition.x,transform.localPosition.y,transform.localPosition.z) , Quaternion.identity) as GameObject;
+            GameObject go = Instantiate(ps , transform.localPosition , Quaternion.identity);
             go.SetActive(true);
             // The running coin total is saved at once, so coins persist across reloads.
             coins++;

@@ -100,7 +100,6 @@ namespace UnityEngine {
 			Engine.roots.Add(transform);
 		}
 
-		public GameObject gameObject => this;
 		public void SetActive (bool value) => activeSelf = value;
 		public T GetComponent<T> () => components.OfType<T>().FirstOrDefault();
 
