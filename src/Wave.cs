@@ -101,12 +101,10 @@ public class Wave : MonoBehaviour {
             go.transform.SetParent(FloatingParent , false);
             bl_FloatingText.Info info = new bl_FloatingText.Info();
             Vector3 pos = camera.WorldToViewportPoint(transform.position);
-            bool check = true;
             // The viewport point's y is compared to 0.5, giving a float direction of 1 or -1 on y,
             // with a small random x in -0.1 to 0.1.
-            check = pos.y > 0.5f ? true : false;
-            float r = check ? 1 : -1;
-            info.FloatDirection = new Vector3(Random.Range(-0.1f, 0.1f),r, 0);
+            float direction = pos.y > 0.5f ? 1 : -1;
+            info.FloatDirection = new Vector3(Random.Range(-0.1f, 0.1f),direction, 0);
             info.Delay = 2;
             info.InitPosition = transform.position;
             info.Speed = 150;
