@@ -155,7 +155,7 @@ public class UiManager : MonoBehaviour {
         // Each call adds one life after an interstitial is ready, up to a cap of 3; at 3 or above
         // nothing happens.
         int life=PlayerPrefs.GetInt("Lifes");
-        string yourString="No Internet Connection!!";
+        string noInternetMessage="No Internet Connection!!";
          if(life == 0)
         {
             // The life is granted before the ad is shown, so it counts even if the ad is closed
@@ -169,8 +169,8 @@ public class UiManager : MonoBehaviour {
             else
              {
                 // When no ad is ready the message is shown for 0.3 seconds, then cleared.
-                internet.text=yourString;
-                StartCoroutine(InternetTextDis());
+                internet.text=noInternetMessage;
+                StartCoroutine(ClearInternetText());
             }         
         }
         else if(life == 1)
@@ -183,8 +183,8 @@ public class UiManager : MonoBehaviour {
             }
             else
             {
-                internet.text=yourString;
-                StartCoroutine(InternetTextDis());
+                internet.text=noInternetMessage;
+                StartCoroutine(ClearInternetText());
             }
         }
         else if(life == 2)
@@ -197,13 +197,13 @@ public class UiManager : MonoBehaviour {
             }
             else
             {
-                internet.text=yourString;
-                StartCoroutine(InternetTextDis());
+                internet.text=noInternetMessage;
+                StartCoroutine(ClearInternetText());
             }
         }
     }
 
-    IEnumerator InternetTextDis()
+    IEnumerator ClearInternetText()
     {
         yield return new WaitForSeconds(0.3f);
         internet.text=string.Empty;
